@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 
 namespace KIgGruinServer
 {
@@ -22,8 +23,13 @@ namespace KIgGruinServer
 
         public static ServiceHost Open(int port)
         {
+            // Mono's TcpChannelListener can miss a connection that comes just as it starts to wait for one, and then
+            // takes it only when that wait ends, after ReceiveTimeout. NetTcpBinding's transaction-flow listener keeps
+            // that at 10 minutes whatever the binding says; without it the wait is the binding's 2 s.
+            CustomBinding binding = new CustomBinding(new NetTcpBinding(SecurityMode.None)) { ReceiveTimeout = TimeSpan.FromSeconds(2) };
+            binding.Elements.Remove<TransactionFlowBindingElement>();
             ServiceHost host = new ServiceHost(typeof(KactusServer));
-            host.AddServiceEndpoint(typeof(IKIgGruinWCF), new NetTcpBinding(SecurityMode.None),
+            host.AddServiceEndpoint(typeof(IKIgGruinWCF), binding,
                 "net.tcp://localhost:" + port + "/" + typeof(IKIgGruinWCF).Name);
             host.Open();
             return host;
