@@ -8,27 +8,19 @@ using Xunit;
 
 namespace KIgGruinBD.Tests
 {
-    // The stand-in Kactus server, on the loopback port of KIGGRUIN_TEST_PORT (default 8091).
-    public class ServidorKactus : IDisposable
+    // Each test hosts its own stand-in Kactus server on the loopback port of KIGGRUIN_TEST_PORT (default 8091):
+    // Mono's TcpChannelListener can lose a connection that it accepts while it is closing another session.
+    public class KIgGruinTests : IDisposable
     {
-        public readonly int Port = int.Parse(Environment.GetEnvironmentVariable("KIGGRUIN_TEST_PORT") ?? "8091");
-        readonly ServiceHost host;
-
-        public ServidorKactus() { host = KactusServer.Open(Port); }
+        static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("KIGGRUIN_TEST_PORT") ?? "8091");
+        readonly ServiceHost host = KactusServer.Open(Port);
 
         public void Dispose() { host.Close(); }
-    }
 
-    public class KIgGruinTests : IClassFixture<ServidorKactus>
-    {
-        readonly ServidorKactus servidor;
-
-        public KIgGruinTests(ServidorKactus servidor) { this.servidor = servidor; }
-
-        static KIgGruin Conectar(int port)
+        static KIgGruin Conectar()
         {
             KIgGruin server = new KIgGruin();
-            server.Set_Appserver("localhost", port.ToString());
+            server.Set_Appserver("localhost", Port.ToString());
             object dataOut;
             string error;
             Assert.Equal(0, server.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out error));
@@ -40,7 +32,7 @@ namespace KIgGruinBD.Tests
         {
             using (KIgGruin server = new KIgGruin())
             {
-                server.Set_Appserver("localhost", servidor.Port.ToString());
+                server.Set_Appserver("localhost", Port.ToString());
                 object dataOut;
                 string error;
                 Assert.Equal(1, server.ProgramLogin(new object[] { "", "secreto" }, out dataOut, out error));
@@ -53,7 +45,7 @@ namespace KIgGruinBD.Tests
         [Fact]
         public void ProviderCalls_StoreAndAnswerRows()
         {
-            using (KIgGruin server = Conectar(servidor.Port))
+            using (KIgGruin server = Conectar())
             {
                 int errores, registros;
                 object owner = null, parametros = "";
@@ -74,7 +66,7 @@ namespace KIgGruinBD.Tests
         [Fact]
         public void AsignaEmpresa_IsSeenThroughGeneric()
         {
-            using (KIgGruin server = Conectar(servidor.Port))
+            using (KIgGruin server = Conectar())
             {
                 server.AsignaEmpresa(new object[] { "EMP01" });
                 object dataOut;
@@ -86,7 +78,7 @@ namespace KIgGruinBD.Tests
         [Fact]
         public void BuscarFechaServidor_ReturnsTheServerClock()
         {
-            using (KIgGruin server = Conectar(servidor.Port))
+            using (KIgGruin server = Conectar())
             {
                 Assert.InRange(server.BuscarFechaServidor(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
             }
@@ -97,7 +89,7 @@ namespace KIgGruinBD.Tests
         {
             TextWriter consola = Console.Out;
             StringWriter salida = new StringWriter();
-            using (KIgGruin server = Conectar(servidor.Port))
+            using (KIgGruin server = Conectar())
             {
                 Console.SetOut(salida);
                 try { server.ActualizarSalidas("NM001"); }
@@ -109,7 +101,7 @@ namespace KIgGruinBD.Tests
         [Fact]
         public void BuscarPathProgramaArreglo_AnswersOnePathPerProgram()
         {
-            using (KIgGruin server = Conectar(servidor.Port))
+            using (KIgGruin server = Conectar())
             {
                 object paths;
                 server.BuscarPathProgramaArreglo(new object[] { "NM001", "NM002" }, "-e 01", "A", "ana", out paths);
@@ -120,7 +112,7 @@ namespace KIgGruinBD.Tests
         [Fact]
         public void GenerarRMT_ReturnsTheServerCount()
         {
-            using (KIgGruin server = Conectar(servidor.Port))
+            using (KIgGruin server = Conectar())
             {
                 Assert.Equal(3, server.GenerarRMT(new object[] { "R1", "R2", "R3" }));
             }
@@ -129,7 +121,7 @@ namespace KIgGruinBD.Tests
         [Fact]
         public void EjecutarSQL_AnswersOrGivesTheServerReason()
         {
-            using (KIgGruin server = Conectar(servidor.Port))
+            using (KIgGruin server = Conectar())
             {
                 object dataOut;
                 string error;
@@ -144,7 +136,7 @@ namespace KIgGruinBD.Tests
         [Fact]
         public void Dispose_ClosesTheChannel()
         {
-            KIgGruin server = Conectar(servidor.Port);
+            KIgGruin server = Conectar();
             server.Dispose();
             Assert.Contains("ObjectDisposedException", Assert.Throws<COMException>(() => server.BuscarFechaServidor()).Message);
         }
@@ -154,7 +146,7 @@ namespace KIgGruinBD.Tests
         {
             using (KIgGruin server = new KIgGruin())
             {
-                server.Set_Appserver("localhost", servidor.Port.ToString());
+                server.Set_Appserver("localhost", Port.ToString());
                 Assert.Equal("Sesión sin ingreso: ejecute ProgramLogin", Assert.Throws<COMException>(() => server.BuscarFechaServidor()).Message);
             }
         }
@@ -162,7 +154,7 @@ namespace KIgGruinBD.Tests
         [Fact]
         public void DBNullArguments_AreWrapped()
         {
-            using (KIgGruin server = Conectar(servidor.Port))
+            using (KIgGruin server = Conectar())
             {
                 object dataOut, owner = null, parametros = DBNull.Value;
                 int registros;
@@ -177,8 +169,7 @@ namespace KIgGruinBD.Tests
         [Fact]
         public void CallAfterTheServerWentAway_BecomesComException()
         {
-            ServiceHost host = KactusServer.Open(servidor.Port + 1);
-            KIgGruin server = Conectar(servidor.Port + 1);
+            KIgGruin server = Conectar();
             host.Close();
             Assert.Contains("Su Sesión ha expirado", Assert.Throws<COMException>(() => server.BuscarFechaServidor()).Message);
             server.Dispose();
