@@ -26,7 +26,7 @@ namespace KIgGruinServer
             // Mono's TcpChannelListener can miss a connection that comes just as it starts to wait for one, and then
             // takes it only when that wait ends, after ReceiveTimeout. NetTcpBinding's transaction-flow listener keeps
             // that at 10 minutes whatever the binding says; without it the wait is the binding's 2 s.
-            CustomBinding binding = new CustomBinding(new NetTcpBinding(SecurityMode.None)) { ReceiveTimeout = TimeSpan.FromSeconds(2) };
+            CustomBinding binding = new CustomBinding(new NetTcpBinding(SecurityMode.Transport)) { ReceiveTimeout = TimeSpan.FromSeconds(2) };
             binding.Elements.Remove<TransactionFlowBindingElement>();
             ServiceHost host = new ServiceHost(typeof(KactusServer));
             host.AddServiceEndpoint(typeof(IKIgGruinWCF), binding,
