@@ -9,7 +9,7 @@ namespace KIgGruinBD
     [Guid("FA3090D7-A7FB-4810-96C1-8286304BF812")]
     public interface IKIgGruin
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);        
         int Generic(Object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -32,14 +32,14 @@ namespace KIgGruinBD
         ServiceReference.IKIgGruinWCF com;
         private Object g_data_in, g_data_out;
         private String g_Txterror;
-        private String g_valueA, g_valueB;
+        private String g_host, g_port;
         public KIgGruin()
         {
         }
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
                 throw new COMException(g_Txterror);
@@ -499,11 +499,11 @@ namespace KIgGruinBD
         }
         #endregion
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKIgGruinWCF>(valueA, valueB).Channel;
+            g_host = host;
+            g_port = port;
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKIgGruinWCF>(host, port).Channel;
 
         }
 
